@@ -1,0 +1,24 @@
+using System;
+using MySql.Data.MySqlClient;
+using System.Windows.Forms;
+
+namespace DBApp {
+	class DBConnect {
+		private MySqlConnection con;
+		public DBConnect() {
+			string connectionString = "SERVER=localhost; DATABASE=test ;UID=root;PASSWORD=YOUR_PASSWORD;";
+			// On failure the connection may stay closed, yet callers still get it from
+			// getConnection.
+			try {
+				con = new MySqlConnection(connectionString);
+				con.Open();
+				MessageBox.Show("Connection Successful");
+			 } catch(Exception) {
+				MessageBox.Show("Connection Failed");
+			}
+		}
+		public MySqlConnection getConnection() {
+			return con;
+		}
+	}
+}
