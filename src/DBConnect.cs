@@ -7,8 +7,7 @@ namespace DBApp {
 		private MySqlConnection con;
 		public DBConnect() {
 			string connectionString = "SERVER=localhost; DATABASE=test ;UID=root;PASSWORD=YOUR_PASSWORD;";
-			// On failure the connection may stay closed, yet callers still get it from
-			// getConnection.
+			// On failure the connection stays closed; MainWindow enables its buttons by its State.
 			try {
 				con = new MySqlConnection(connectionString);
 				con.Open();

@@ -121,11 +121,14 @@ namespace DBApp {
 		}
 private void btnConnect_Click(object sender,EventArgs e) {
 			db = new DBConnect();
-			btnWriteToDB.Enabled = true;
-			btnLoad.Enabled = true;
+			btnWriteToDB.Enabled = db.getConnection().State == ConnectionState.Open;
+			btnLoad.Enabled = btnWriteToDB.Enabled;
 		}
 		private void btnWriteToDB_Click(object sender,EventArgs e) {
 			// Needs a picture chosen first; location is null until Open File succeeds.
+			if(location == null) {
+				return;
+			}
 			FileStream fs = new FileStream(location,FileMode.Open,FileAccess.Read);
 			// Casting to int limits a picture to about 2 GB; a single Read is assumed to fill the
 			// whole buffer.
@@ -149,14 +152,15 @@ private void btnConnect_Click(object sender,EventArgs e) {
 			MySqlCommand cmd = new MySqlCommand();
 			cmd.Connection = db.getConnection();
 			cmd.CommandText = "select * from savepic";
-			// Write to DB must not run while this reader is open on the same connection.
+			// Write to DB stays disabled while this reader is open on the same connection.
 			data = cmd.ExecuteReader();
 			btnNext.Enabled = true;
+			btnWriteToDB.Enabled = false;
 			((Button)sender).Enabled = false;
 		}
 		private void btnNext_Click(object sender,EventArgs e) {
 			// The reader stays open between clicks, one row per click, so the connection is busy
-			// until the last row closes it.
+			// until the last row closes it and enables Write to DB again.
 			if(data.Read()) {
 				int size = data.GetInt32(data.GetOrdinal("size"));
 				// Only the bare file name is kept, so each picture is written into the working
@@ -170,6 +174,7 @@ private void btnConnect_Click(object sender,EventArgs e) {
 				picDB.BackgroundImage = new Bitmap(fileName);
 			 } else {
 				data.Close();
+				btnWriteToDB.Enabled = true;
 				((Button)sender).Enabled = false;
 			}
 		}

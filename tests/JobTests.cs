@@ -44,6 +44,9 @@ namespace DBApp {
 				Get<Button>(name).PerformClick();
 			}
 		}
+		private int Rows() {
+			return Convert.ToInt32(new MySqlCommand("select count(*) from savepic",con).ExecuteScalar());
+		}
 		[Fact]
 		public void OpenFileShowsThePictureAndCancelKeepsIt() {
 			Click("btnOpen","Cancel");
@@ -88,6 +91,25 @@ namespace DBApp {
 			Assert.Equal(new Size(30,20),Get<PictureBox>("picDB").BackgroundImage.Size);
 			Click("btnNext");
 			Assert.False(Get<Button>("btnNext").Enabled);
+		}
+		[Fact]
+		public void WriteBeforeAPictureIsOpenedStoresNothing() {
+			Click("btnConnect");
+			Click("btnWriteToDB");
+			Assert.Equal(0,Rows());
+		}
+		[Fact]
+		public void WriteWaitsUntilNextClosesTheReader() {
+			Click("btnConnect");
+			Click("btnOpen","Open");
+			Click("btnWriteToDB");
+			Click("btnLoad");
+			Click("btnWriteToDB");
+			Assert.Equal(1,Rows());
+			Click("btnNext");
+			Click("btnNext");
+			Click("btnWriteToDB");
+			Assert.Equal(2,Rows());
 		}
 	}
 }
