@@ -115,11 +115,15 @@ namespace DBApp {
 			if(openPic.ShowDialog() != DialogResult.OK) {
 				return;
 			}
-			picFile.BackgroundImage = new Bitmap(openPic.FileName);
+			picFile.BackgroundImage = new Bitmap(new MemoryStream(File.ReadAllBytes(openPic.FileName)));
 			location = openPic.FileName;
 			fileName = openPic.SafeFileName;
 		}
 private void btnConnect_Click(object sender,EventArgs e) {
+			// A connection that an open reader still reads from stays open for Next Image.
+			if(db != null && (data == null || data.IsClosed)) {
+				db.getConnection().Close();
+			}
 			db = new DBConnect();
 			btnWriteToDB.Enabled = db.getConnection().State == ConnectionState.Open;
 			btnLoad.Enabled = btnWriteToDB.Enabled;
@@ -135,6 +139,7 @@ private void btnConnect_Click(object sender,EventArgs e) {
 			int size = (int)fs.Length;
 			Byte[] image = new Byte[size];
 			fs.Read(image,0,size);
+			fs.Close();
 			MySqlCommand cmd = new MySqlCommand();
 			// Values are positional: the savepic table must have exactly three columns in the
 			// order size, file, name.
@@ -145,7 +150,6 @@ private void btnConnect_Click(object sender,EventArgs e) {
 			cmd.Parameters.AddWithValue("@size", size);
 			cmd.Parameters.AddWithValue("@name", fileName);
 			cmd.ExecuteNonQuery();
-			fs.Close();
 			MessageBox.Show("Done");
 		}
 		private void btnLoad_Click(object sender,EventArgs e) {
@@ -171,7 +175,9 @@ private void btnConnect_Click(object sender,EventArgs e) {
 				FileStream fs = new FileStream(fileName,FileMode.Create,FileAccess.Write);
 				fs.Write(image,0,size);
 				fs.Close();
-				picDB.BackgroundImage = new Bitmap(fileName);
+				Image shown = picDB.BackgroundImage;
+				picDB.BackgroundImage = new Bitmap(new MemoryStream(image));
+				shown?.Dispose();
 			 } else {
 				data.Close();
 				btnWriteToDB.Enabled = true;
