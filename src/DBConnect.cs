@@ -12,7 +12,7 @@ namespace DBApp {
 				con = new MySqlConnection(connectionString);
 				con.Open();
 				MessageBox.Show("Connection Successful");
-			 } catch(Exception) {
+			} catch(Exception) {
 				MessageBox.Show("Connection Failed");
 			}
 		}

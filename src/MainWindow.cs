@@ -119,7 +119,7 @@ namespace DBApp {
 			location = openPic.FileName;
 			fileName = openPic.SafeFileName;
 		}
-private void btnConnect_Click(object sender,EventArgs e) {
+		private void btnConnect_Click(object sender,EventArgs e) {
 			// A connection that an open reader still reads from stays open for Next Image.
 			if(db != null && (data == null || data.IsClosed)) {
 				db.getConnection().Close();
@@ -178,7 +178,7 @@ private void btnConnect_Click(object sender,EventArgs e) {
 				Image shown = picDB.BackgroundImage;
 				picDB.BackgroundImage = new Bitmap(new MemoryStream(image));
 				shown?.Dispose();
-			 } else {
+			} else {
 				data.Close();
 				btnWriteToDB.Enabled = true;
 				((Button)sender).Enabled = false;
